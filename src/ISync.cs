@@ -1,0 +1,10 @@
+namespace SimpleSharingExtensions
+{
+    /// <summary>
+    /// Exposes the sharing metadata of an item.
+    /// </summary>
+    public interface ISync
+    {
+        SxSync Sync { get; }
+    }
+}
