@@ -29,7 +29,7 @@ namespace SimpleSharingExtensions
 
             if (latestConflict != null)
             {
-                // Assumes the winning conflict has non-null EntityXml.
+                // A winning conflict with no data, such as a deletion, has "" as its EntityXml.
                 rssItem.EntityXml = (string) latestConflict.EntityXml.Clone();
                 rssItem.Sync = (SxSync) latestConflict.Sync.Clone();
             }

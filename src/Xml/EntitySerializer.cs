@@ -59,8 +59,8 @@ namespace SimpleSharingExtensions.Xml {
         /// Implementation of the ISseEntitySerializer interface method
         /// </summary>
         public string RssItemDescription(string entityXml) {
-            // Only the empty string is short-cut; null goes on to the parser, and deleted items
-            // written by ClearData take this path.
+            // Only the empty string is short-cut; every item with no data has it, deleted items
+            // and those cleared by ClearData included.
             if ("" == entityXml) return "";
             // The entity is parsed just to build a title or description; the defaults ignore it,
             // yet a parse error still throws.

@@ -66,6 +66,14 @@ namespace SimpleSharingExtensions.Xml
 				writer.WriteAttributeString("since",feed.SxSharing.Since.ToString());
 				writer.WriteAttributeString("window",XmlConvert.ToString(feed.SxSharing.Window));
 				writer.WriteAttributeString("version",feed.SxSharing.SseVersion);
+				foreach(SxRelated related in feed.SxSharing.SxRelated)
+				{
+					writer.WriteStartElement("sx","related","http://www.microsoft.com/schemas/rss/sse");
+					writer.WriteAttributeString("link",related.Link);
+					writer.WriteAttributeString("type",related.RelatedLinkType.ToString().ToLowerInvariant());
+					writer.WriteAttributeString("title",related.Title);
+					writer.WriteEndElement();
+				}
 				writer.WriteEndElement();
 
 				writer.WriteElementString("title",feed.Title);
@@ -258,7 +266,8 @@ namespace SimpleSharingExtensions.Xml
         /// <returns>Returns an SseEntity element</returns>
         private RssItem ReadRssItem(XmlReader reader)
 		{
-            RssItem rssItem = new RssItem();
+            // An item with no entity element, such as a deleted one, has no data: "".
+            RssItem rssItem = new RssItem { EntityXml = "" };
 
 			while(reader.Read())
 			{
@@ -331,6 +340,17 @@ namespace SimpleSharingExtensions.Xml
 					reader.MoveToAttribute("version");
 					rssFeed.SxSharing.SseVersion=reader.Value;
 				}
+				// sharing - related
+				if("related"==reader.LocalName && 
+					"http://www.microsoft.com/schemas/rss/sse"==reader.NamespaceURI  && 
+					reader.NodeType==XmlNodeType.Element)
+				{
+					SxRelated related=new SxRelated();
+					related.Link=reader.GetAttribute("link");
+					related.RelatedLinkType=(SxRelatedFeedType)Enum.Parse(typeof(SxRelatedFeedType),reader.GetAttribute("type"),true);
+					related.Title=reader.GetAttribute("title");
+					rssFeed.SxSharing.SxRelated.Add(related);
+				}
 				// channel - title
 				if("title"==reader.LocalName && 
 					""==reader.NamespaceURI  && 
@@ -338,7 +358,22 @@ namespace SimpleSharingExtensions.Xml
 				{
 					// Item titles never reach this branch because whole items are read as
 					// subtrees; only the channel title is stored.
-					rssFeed.Title=reader.ReadElementContentAsString();
+					// ReadString stops on the end tag, so the loop's next Read skips no element.
+					rssFeed.Title=reader.ReadString();
+				}
+				// channel - description
+				if("description"==reader.LocalName && 
+					""==reader.NamespaceURI  && 
+					reader.NodeType==XmlNodeType.Element)
+				{
+					rssFeed.Description=reader.ReadString();
+				}
+				// channel - link
+				if("link"==reader.LocalName && 
+					""==reader.NamespaceURI  && 
+					reader.NodeType==XmlNodeType.Element)
+				{
+					rssFeed.Link=reader.ReadString();
 				}
 				// item
 				if("item"==reader.LocalName && 
@@ -346,8 +381,6 @@ namespace SimpleSharingExtensions.Xml
 					reader.NodeType==XmlNodeType.Element)
 				{
 					RssItem rssItem=ReadRssItem(reader.ReadSubtree());
-					// Description, link and sx:related are not read, so a read-in feed never has a
-					// complete related link.
 					rssFeed.Items.Add(rssItem);
 				}
 			}
