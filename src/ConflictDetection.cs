@@ -137,16 +137,16 @@ namespace SimpleSharingExtensions
             // we need to check our updates collection 
             if (versionDifference != 0)
             {
-                // If the winner lacks history back to the loser's version, no conflict is
-                // reported. Example: versions 5 and 2 need at least 3 updates.
+                // If the winner lacks history back to the loser's version, the loser cannot be
+                // shown to be an ancestor, so it is a conflict. Example: versions 5 and 2 need at
+                // least 3 updates.
                 if ((versionDifference - 1) > winner.Sync.SxHistory.Updates.Count)
                 {
-                    return false;
+                    return true;
                 }
-                // This repeats the check above with a stricter bound and also returns false when
-                // the difference is negative.
+                // This repeats the check above with a stricter bound.
                 if (winner.Sync.SxHistory.Updates.Count < versionDifference)
-                    return false;
+                    return true;
                 by = winner.Sync.SxHistory.Updates[versionDifference - 1].When;
                 when = winner.Sync.SxHistory.Updates[versionDifference - 1].By;
             }

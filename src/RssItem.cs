@@ -53,9 +53,8 @@ namespace SimpleSharingExtensions {
         /// Override of equals function
         /// </summary>
         public override bool Equals(object obj) {
-            // Equality is decided by hash only, so two different items whose hashes collide
-            // compare equal; null throws NullReferenceException.
-            return this.GetHashCode() == obj.GetHashCode();
+            RssItem other = obj as RssItem;
+            return other != null && entityXml == other.entityXml && Equals(sync, other.sync);
         }
         /// <summary>
         /// GetHashCode Override

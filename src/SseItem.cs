@@ -59,7 +59,8 @@ namespace SimpleSharingExtensions
 
         public override bool Equals(object obj)
         {
-            return GetHashCode() == obj.GetHashCode();
+            SseItem other = obj as SseItem;
+            return other != null && Equals(entity, other.entity) && Equals(sxSync, other.sxSync);
         }
 
         public override int GetHashCode()

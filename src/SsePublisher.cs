@@ -10,10 +10,10 @@ namespace SimpleSharingExtensions {
         private ISsePubSubAdapter repository;
         private int feedWindow = 10;
         /// <summary>
-        /// Today is taken once, when the publisher is created; long-lived publishers keep that
-        /// until value unless it is set.
+        /// The current time is taken once, when the publisher is created; long-lived publishers
+        /// keep that until value unless it is set.
         /// </summary>
-        private W3CDateTime feedUntil = W3CDateTime.Today;
+        private W3CDateTime feedUntil = W3CDateTime.Now;
         /// <summary>
         /// Since stays the type's default until set and is used as-is for partial feeds.
         /// </summary>

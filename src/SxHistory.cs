@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace SimpleSharingExtensions
 {
@@ -51,15 +52,14 @@ namespace SimpleSharingExtensions
 
         public override bool Equals(object obj)
         {
-            return GetHashCode() == obj.GetHashCode();
+            SxHistory other = obj as SxHistory;
+            return other != null && by == other.by && when == other.when && updates.SequenceEqual(other.updates);
         }
 
         public override int GetHashCode()
         {
             int hash = by == null ? 0 : by.GetHashCode();
-            // When by is null this XORs 0 with itself, so the time is ignored entirely and the
-            // hash stays 0.
-            hash ^= by == null ? hash : when.GetHashCode();
+            hash ^= when.GetHashCode();
             foreach (SxUpdate update in updates)
             {
                 hash ^= update.GetHashCode();

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace SimpleSharingExtensions
 {
@@ -70,12 +71,13 @@ namespace SimpleSharingExtensions
 
         /// <summary>
         /// Deep-copies the history and open conflicts, but resolved conflicts are shared by
-        /// reference with the copy, and noConflicts is not copied, so it reverts to false.
+        /// reference with the copy.
         /// </summary>
         public object Clone()
         {
             SxSync sync = new SxSync();
             sync.deleted = deleted;
+            sync.noConflicts = noConflicts;
             sync.id = id;
             sync.version = version;
             sync.history = (SxHistory) history.Clone();
@@ -91,12 +93,14 @@ namespace SimpleSharingExtensions
         }
 
         /// <summary>
-        /// Equality here is only hash equality, so two distinct states whose XORed hashes collide
-        /// count as equal.
+        /// Equal when every field matches, conflicts compared in order.
         /// </summary>
         public override bool Equals(object obj)
         {
-            return GetHashCode() == obj.GetHashCode();
+            SxSync other = obj as SxSync;
+            return other != null && deleted == other.deleted && noConflicts == other.noConflicts && id == other.id
+                   && version == other.version && Equals(history, other.history)
+                   && conflicts.SequenceEqual(other.conflicts) && resolvedConflicts.SequenceEqual(other.resolvedConflicts);
         }
 
 

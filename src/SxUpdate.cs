@@ -61,9 +61,8 @@ namespace SimpleSharingExtensions {
         /// Overridden equals operation
         /// </summary>
         public override bool Equals(object obj) {
-            // Equality compares hashes only, so a collision makes different updates equal, and a
-            // null argument throws.
-            return this.GetHashCode() == obj.GetHashCode();
+            SxUpdate other = obj as SxUpdate;
+            return other != null && by == other.by && when == other.when;
         }
         /// <summary>
         /// Implementation of basic hash code functionality

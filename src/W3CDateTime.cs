@@ -24,11 +24,6 @@ namespace SimpleSharingExtensions
             get { return new W3CDateTime(DateTimeOffset.Now); }
         }
 
-        public static W3CDateTime Today
-        {
-            get { return new W3CDateTime(DateTime.Today); }
-        }
-
         public static W3CDateTime Parse(string text)
         {
             return new W3CDateTime(DateTimeOffset.Parse(text, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal));

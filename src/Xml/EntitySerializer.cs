@@ -59,9 +59,9 @@ namespace SimpleSharingExtensions.Xml {
         /// Implementation of the ISseEntitySerializer interface method
         /// </summary>
         public string RssItemDescription(string entityXml) {
-            // Only the empty string is short-cut; every item with no data has it, deleted items
-            // and those cleared by ClearData included.
-            if ("" == entityXml) return "";
+            // An item with no data, null or empty, gives empty text; deleted items and those
+            // cleared by ClearData included.
+            if (string.IsNullOrEmpty(entityXml)) return "";
             // The entity is parsed just to build a title or description; the defaults ignore it,
             // yet a parse error still throws.
             TEntity entity = (TEntity)ReadEntityFromXml(entityXml);
@@ -88,7 +88,7 @@ namespace SimpleSharingExtensions.Xml {
         /// title element
         /// </summary>
         public string RssItemTitle(string entityXml) {
-            if ("" == entityXml) return "";
+            if (string.IsNullOrEmpty(entityXml)) return "";
             TEntity entity = (TEntity)ReadEntityFromXml(entityXml);
             return GetRssItemTitle(entity);
         }

@@ -26,18 +26,16 @@ namespace SimpleSharingExtensions.Xml
         /// <returns>An RSS feed as defined in the RSS document see <seealso cref="RssFeed"/></returns>
         public RssFeed Read(string filePath)
 		{
-			FileStream fileStream = new FileStream(filePath,FileMode.Open,FileAccess.Read);
-			XmlTextReader reader = new XmlTextReader(fileStream);
-			// With the resolver set to null, external entities and DTDs named by the feed file are
-			// not fetched.
-			reader.XmlResolver = null;
-			SseXmlSerializer serializer= new SseXmlSerializer(entitySerializer);
-			RssFeed feed = serializer.ReadRssFeed(reader);
-			// The reader and stream are closed only on success; if parsing throws, the file handle
-			// stays open until it is finalized.
-			reader.Close();
-			fileStream.Close();
-			return feed;
+			// The reader and stream are closed whether parsing succeeds or throws.
+			using (FileStream fileStream = new FileStream(filePath,FileMode.Open,FileAccess.Read))
+			using (XmlTextReader reader = new XmlTextReader(fileStream))
+			{
+				// With the resolver set to null, external entities and DTDs named by the feed file are
+				// not fetched.
+				reader.XmlResolver = null;
+				SseXmlSerializer serializer= new SseXmlSerializer(entitySerializer);
+				return serializer.ReadRssFeed(reader);
+			}
 		}
 
         /// <summary>

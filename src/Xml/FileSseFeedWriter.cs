@@ -42,14 +42,14 @@ namespace SimpleSharingExtensions.Xml
 		{
 			// FileMode.Create truncates an existing file, so a failed write leaves a partial feed
 			// behind.
-			FileStream fileStream = new FileStream(filePath,FileMode.Create,FileAccess.Write);
-			XmlTextWriter textWriter = new XmlTextWriter(fileStream,Encoding.UTF8);
-			SseXmlSerializer serializer = new SseXmlSerializer(entitySerializer);
-			serializer.WriteRssFeed(feed, textWriter);
-			textWriter.Flush();
-			// The stream is closed only after a successful write; if writing throws, the file
-			// handle stays open.
-			fileStream.Close();
+			// The stream is closed whether writing succeeds or throws.
+			using (FileStream fileStream = new FileStream(filePath,FileMode.Create,FileAccess.Write))
+			{
+				XmlTextWriter textWriter = new XmlTextWriter(fileStream,Encoding.UTF8);
+				SseXmlSerializer serializer = new SseXmlSerializer(entitySerializer);
+				serializer.WriteRssFeed(feed, textWriter);
+				textWriter.Flush();
+			}
 
 		}
 

@@ -18,8 +18,7 @@ namespace SimpleSharingExtensions.Xml
 
         public RssFeed LoadRssFeedFromLink(string uri)
         {
-            // GetWebData returns an empty string on failure, which makes the XML reader throw when
-            // it reads.
+            // GetWebData throws on failure, so only a fetched body reaches the reader.
             string feedXml = HttpUtil.GetWebData(uri);
             StringReader reader = new StringReader(feedXml);
 

@@ -41,7 +41,26 @@ namespace SimpleSharingExtensions.Tests
             Assert.False(new ConflictDetection(grandchild, parent).IsThereConflict());
             Assert.True(new ConflictDetection(Item(1, "2026-12-14T10:00:00Z", "dave"), child).IsThereConflict());
             Assert.True(new ConflictDetection(child, Item(2, "2026-12-14T11:30:00Z", "carl", created)).IsThereConflict());
-            Assert.False(new ConflictDetection(Item(3, "2026-12-14T12:00:00Z", "carl"), parent).IsThereConflict());
+            Assert.True(new ConflictDetection(Item(3, "2026-12-14T12:00:00Z", "carl"), parent).IsThereConflict());
+        }
+
+        [Fact]
+        public void SyncDataIsEqualOnlyWhenItsContentMatches()
+        {
+            RssItem item = Item(2, "2026-12-14T11:00:00Z", null);
+            item.Sync.Deleted = true;
+            item.Sync.NoConflicts = true;
+            RssItem copy = (RssItem) item.Clone();
+            Assert.True(copy.Sync.NoConflicts);
+            Assert.Equal(item, copy);
+
+            RssItem plain = Item(2, "2026-12-14T11:00:00Z", null);
+            Assert.NotEqual(plain.Sync, item.Sync);
+            Assert.NotEqual(plain.Sync.SxHistory, Item(2, "2026-12-14T12:00:00Z", null).Sync.SxHistory);
+            Assert.False(item.Equals(null));
+            Assert.False(item.Sync.SxHistory.Equals(null));
+            Assert.False(new SseItem(item.Sync, "Ann").Equals(null));
+            Assert.NotEqual(new SseItem(item.Sync, "Ann"), new SseItem(plain.Sync, "Ann"));
         }
     }
 }

@@ -37,6 +37,7 @@ namespace SimpleSharingExtensions.Tests
             {
                 server.Stop();
             }
+            Assert.Throws<WebException>(() => new ContactStore("alice").Publish(root + "contacts.xml"));
         }
     }
 }

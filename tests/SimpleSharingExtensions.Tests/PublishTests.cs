@@ -53,6 +53,7 @@ namespace SimpleSharingExtensions.Tests
             RssFeed complete = publisher.CreateFeed(SxFeedType.Complete);
             Assert.Equal(new[] { "1", "2", "3" }, Ids(complete));
             Assert.Equal("", complete.Items.Single(item => item.Sync.Deleted).EntityXml);
+            Assert.Equal(new[] { "1", "2", "3" }, Ids(publisher.CreateFeed(SxFeedType.Partial)));
 
             publisher.FeedSince = afterFirst;
             publisher.FeedUntil = afterSecond;
@@ -87,6 +88,7 @@ namespace SimpleSharingExtensions.Tests
             SseXmlSerializer xml = new SseXmlSerializer(ContactStore.Serializer);
             Assert.Equal(written.Items.Select(item => xml.SxSyncToString(item.Sync)), read.Items.Select(item => xml.SxSyncToString(item.Sync)));
             Assert.Equal(written.Items.Select(item => item.EntityXml), read.Items.Select(item => item.EntityXml));
+            Assert.Equal(new[] { "", "" }, new[] { ContactStore.Serializer.RssItemTitle(null), ContactStore.Serializer.RssItemDescription(null) });
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Xml;
 using SimpleSharingExtensions;
 using SimpleSharingExtensions.Xml;
@@ -23,7 +24,7 @@ namespace Mobile.SSE.Xml
         }
 
         /// <summary>
-        /// Serialises the feed and posts it to Uri; errors are swallowed by HttpUtil.
+        /// Serialises the feed and posts it to Uri; errors are thrown by HttpUtil.
         /// </summary>
         public void Post(RssFeed feed)
         {
@@ -44,9 +45,9 @@ namespace Mobile.SSE.Xml
             }
 
             string feedAsString = writer.ToString();
-            // Changes the declaration to match the UTF-8 bytes that HttpUtil sends. This is plain
-            // text replacement, so "utf-16" appearing in feed content is changed as well.
-            feedAsString = feedAsString.Replace("utf-16", "utf-8");
+            // Changes the declaration, the first "utf-16" in the text, to match the UTF-8 bytes
+            // that HttpUtil sends; feed content is left as it is.
+            feedAsString = new Regex("utf-16").Replace(feedAsString, "utf-8", 1);
             HttpUtil.PostWebData(uri, feedAsString);
         }
     }

@@ -6,8 +6,8 @@ using System.Net;
 namespace Mobile.SSE.Xml
 {
     /// <summary>
-    /// Any failure is written to the console and yields an empty string, so callers cannot tell an
-    /// error from an empty body.
+    /// Any failure, an error status included, is written to the console and thrown on to the
+    /// caller.
     /// </summary>
     public static class HttpUtil
     {
@@ -66,6 +66,7 @@ namespace Mobile.SSE.Xml
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                throw;
             }
             return response;
         }
