@@ -52,13 +52,13 @@ namespace SimpleSharingExtensions.Xml
 			writer.WriteAttributeString("version","2.0");
 			// The sx prefix is declared on the root so every later sx element can use it without
 			// repeating the namespace.
-			writer.WriteAttributeString("xmlns","sx",null,"http://www.microsoft.com/schemas/rss/sse");
+			writer.WriteAttributeString("xmlns","sx",null,Constants.SXNAMESPACE);
             writer.WriteAttributeString("xmlns", entitySerializer.NamespacePrefix, null, entitySerializer.Namespace);
 
 			// start channel 
 			writer.WriteStartElement("channel");
 				// start sharing element
-				writer.WriteStartElement("sx","sharing","http://www.microsoft.com/schemas/rss/sse");
+				writer.WriteStartElement("sx","sharing",Constants.SXNAMESPACE);
 				// Until and since are written with ToString, while the reader parses them with
 				// W3CDateTime.Parse; both must use the same format for a written file to read
 				// back.
@@ -68,7 +68,7 @@ namespace SimpleSharingExtensions.Xml
 				writer.WriteAttributeString("version",feed.SxSharing.SseVersion);
 				foreach(SxRelated related in feed.SxSharing.SxRelated)
 				{
-					writer.WriteStartElement("sx","related","http://www.microsoft.com/schemas/rss/sse");
+					writer.WriteStartElement("sx","related",Constants.SXNAMESPACE);
 					writer.WriteAttributeString("link",related.Link);
 					writer.WriteAttributeString("type",related.RelatedLinkType.ToString().ToLowerInvariant());
 					writer.WriteAttributeString("title",related.Title);
@@ -97,20 +97,20 @@ namespace SimpleSharingExtensions.Xml
 		/// <param name="writer">Where we will write our XML to </param>
 		private void WriteSync(SxSync sxSync,XmlWriter writer)
 		{
-			writer.WriteStartElement("sx","sync","http://www.microsoft.com/schemas/rss/sse");
+			writer.WriteStartElement("sx","sync",Constants.SXNAMESPACE);
 			writer.WriteAttributeString("id",sxSync.Id);
 			writer.WriteAttributeString("version",XmlConvert.ToString(sxSync.Version));
 			writer.WriteAttributeString("deleted",XmlConvert.ToString(sxSync.Deleted));
 			writer.WriteAttributeString("noconflicts",XmlConvert.ToString(sxSync.NoConflicts));
 
-			writer.WriteStartElement("sx","history","http://www.microsoft.com/schemas/rss/sse");
+			writer.WriteStartElement("sx","history",Constants.SXNAMESPACE);
 			writer.WriteAttributeString("when",sxSync.SxHistory.When.ToString());
 			writer.WriteAttributeString("by",sxSync.SxHistory.By);
 			// The update list is written in stored order; DetectConflict relies on index 0 being
 			// the newest update before the current one.
 			sxSync.SxHistory.Updates.ForEach(delegate(SxUpdate update)
 			{
-				writer.WriteStartElement("sx","update","http://www.microsoft.com/schemas/rss/sse");
+				writer.WriteStartElement("sx","update",Constants.SXNAMESPACE);
 				writer.WriteAttributeString("when",update.When.ToString());
 				writer.WriteAttributeString("by",update.By);
 				writer.WriteEndElement();
@@ -129,7 +129,7 @@ namespace SimpleSharingExtensions.Xml
 			// Empty lists are left out entirely, and the reader simply leaves such a list empty.
 			if(list.Count>0)
 			{
-				writer.WriteStartElement("sx",elementName,"http://www.microsoft.com/schemas/rss/sse");
+				writer.WriteStartElement("sx",elementName,Constants.SXNAMESPACE);
 				foreach(RssItem rssItem in list)
 				{
 					WriteRssItem(writer,rssItem);
@@ -183,7 +183,7 @@ namespace SimpleSharingExtensions.Xml
 			{
 				if("sync"==reader.LocalName  &&
 					reader.NodeType==XmlNodeType.Element &&
-					"http://www.microsoft.com/schemas/rss/sse"==reader.NamespaceURI)		//Sync
+					Constants.SXNAMESPACE==reader.NamespaceURI)		//Sync
                 {
                     // MoveToAttribute leaves the reader where it was when the attribute is
                     // missing, so Value is then the element's own value and parsing is likely to
@@ -199,7 +199,7 @@ namespace SimpleSharingExtensions.Xml
 				}
 				else if("history"==reader.LocalName  &&
 					reader.NodeType==XmlNodeType.Element &&
-					"http://www.microsoft.com/schemas/rss/sse"==reader.NamespaceURI)
+					Constants.SXNAMESPACE==reader.NamespaceURI)
 				{
 					reader.MoveToAttribute("when");
 					sxSync.SxHistory.When=W3CDateTime.Parse(reader.Value);
@@ -208,7 +208,7 @@ namespace SimpleSharingExtensions.Xml
 				}
 				else if("update"==reader.LocalName  &&
 					reader.NodeType==XmlNodeType.Element &&
-					"http://www.microsoft.com/schemas/rss/sse"==reader.NamespaceURI)
+					Constants.SXNAMESPACE==reader.NamespaceURI)
 				{
 					SxUpdate update=new SxUpdate();
 					reader.MoveToAttribute("when");
@@ -219,7 +219,7 @@ namespace SimpleSharingExtensions.Xml
 				}
 				else if("conflicts"==reader.LocalName  &&
 					reader.NodeType==XmlNodeType.Element &&
-					"http://www.microsoft.com/schemas/rss/sse"==reader.NamespaceURI)
+					Constants.SXNAMESPACE==reader.NamespaceURI)
 				{
 					// Conflict items hold their own sync, history and update elements; reading the
 					// subtree separately keeps them from being merged into this outer sync.
@@ -227,7 +227,7 @@ namespace SimpleSharingExtensions.Xml
 				}
 				else if("resolvedconflicts"==reader.LocalName  &&
 					reader.NodeType==XmlNodeType.Element &&
-					"http://www.microsoft.com/schemas/rss/sse"==reader.NamespaceURI)
+					Constants.SXNAMESPACE==reader.NamespaceURI)
 				{
 					ReadConflicts(reader.ReadSubtree(), sxSync.ResolvedConflicts);
 				}
@@ -272,7 +272,7 @@ namespace SimpleSharingExtensions.Xml
 			while(reader.Read())
 			{
 				if("sync"==reader.LocalName && 
-                    "http://www.microsoft.com/schemas/rss/sse" == reader.NamespaceURI && 
+                    Constants.SXNAMESPACE == reader.NamespaceURI && 
                     reader.NodeType == XmlNodeType.Element) 
 				{
                     rssItem.Sync=ReadSxSync(reader.ReadSubtree());
@@ -322,7 +322,7 @@ namespace SimpleSharingExtensions.Xml
 				{}
 				// sharing
 				if("sharing"==reader.LocalName && 
-					"http://www.microsoft.com/schemas/rss/sse"==reader.NamespaceURI  && 
+					Constants.SXNAMESPACE==reader.NamespaceURI  && 
 					reader.NodeType==XmlNodeType.Element)
 				{
 					// until
@@ -342,7 +342,7 @@ namespace SimpleSharingExtensions.Xml
 				}
 				// sharing - related
 				if("related"==reader.LocalName && 
-					"http://www.microsoft.com/schemas/rss/sse"==reader.NamespaceURI  && 
+					Constants.SXNAMESPACE==reader.NamespaceURI  && 
 					reader.NodeType==XmlNodeType.Element)
 				{
 					SxRelated related=new SxRelated();
