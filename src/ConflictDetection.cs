@@ -62,9 +62,7 @@ namespace SimpleSharingExtensions
             if (item0 == null || item1 == null || item0.Sync.Id != item1.Sync.Id)
                 throw new ArgumentException("Both SSE Sync elements must not be null and have same ID");
 
-            SxSync sync0 = item0.Sync;
-            SxSync sync1 = item1.Sync;
-            winnerResult = ChooseWinner(sync0, sync1);
+            winnerResult = ChooseWinner(item0.Sync, item1.Sync);
 
             if (winnerResult == ConflictWinner.First)
             {
@@ -128,11 +126,9 @@ namespace SimpleSharingExtensions
         /// </summary>
         private bool DetectConflict()
         {
-            // These names are swapped: "by" holds the winner's timestamp and "when" its author.
-            int versionDifference = winner.Sync.Version;
-            versionDifference -= looser.Sync.Version;
-            W3CDateTime by = winner.Sync.SxHistory.When;
-            String when = winner.Sync.SxHistory.By;
+            int versionDifference = winner.Sync.Version - looser.Sync.Version;
+            W3CDateTime when = winner.Sync.SxHistory.When;
+            String by = winner.Sync.SxHistory.By;
 
             // we need to check our updates collection 
             if (versionDifference != 0)
@@ -147,12 +143,12 @@ namespace SimpleSharingExtensions
                 // This repeats the check above with a stricter bound.
                 if (winner.Sync.SxHistory.Updates.Count < versionDifference)
                     return true;
-                by = winner.Sync.SxHistory.Updates[versionDifference - 1].When;
-                when = winner.Sync.SxHistory.Updates[versionDifference - 1].By;
+                when = winner.Sync.SxHistory.Updates[versionDifference - 1].When;
+                by = winner.Sync.SxHistory.Updates[versionDifference - 1].By;
             }
             // If the loser's current when and by match that point in the winner's history, the
             // loser is an ancestor and nothing conflicts.
-            if (looser.Sync.SxHistory.By == when && looser.Sync.SxHistory.When == by)
+            if (looser.Sync.SxHistory.By == by && looser.Sync.SxHistory.When == when)
                 return false;
             return true;
         }
