@@ -155,9 +155,6 @@ namespace SimpleSharingExtensions
             // the 10th, the window is 7 days and since is the 5th, so items after the 5th count.
             if (since > daysWindowInPast) daysWindowInPast = since;
 
-            W3CDateTime earlier = daysWindowInPast;
-            W3CDateTime later = until;
-
             List<RssItem> rssItemList = new List<RssItem>();
             List<SxSync> syncList = syncRepository.GetAll();
             foreach (SxSync sync in syncList)
@@ -165,7 +162,7 @@ namespace SimpleSharingExtensions
                 W3CDateTime syncDateTime = sync.SxHistory.When;
                 // Excludes the lower bound and includes the upper one, matching the "greater than
                 // since and up to now" rule.
-                if (syncDateTime > earlier && syncDateTime <= later)
+                if (syncDateTime > daysWindowInPast && syncDateTime <= until)
                     rssItemList.Add(GetRssItem(sync.Id));
             }
             return rssItemList;
